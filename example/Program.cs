@@ -30,7 +30,7 @@ public static class Program
 		game.upperPanel = Make<Image>("upperPanel");
 		game.lowerPanel = Make<Image>("lowerPanel");
 		game.logo = Make<Image>("logo");
-		game.logo.gameObject.AddComponent<GrowLogo>().minSize = 0.2f;
+		game.logo.gameObject.AddComponent<GrowLogo>().minSize = 0.1f;
 		game.subline = Make<Image>("subline");
 		game.grid = Make<GridLayoutGroup>("grid");
 		for (int i = 0; i < 4; i++)
