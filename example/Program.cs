@@ -68,9 +68,9 @@ public static class Program
 
 	static T Make<T>(string name) where T : Component, new()
 	{
-		GameObject shown = new GameObject(name);
-		shown.SetActive(false);
-		T component = shown.AddComponent<T>();
+		GameObject hidden = new GameObject(name);
+		hidden.SetActive(false);
+		T component = hidden.AddComponent<T>();
 		laidOut.Add(component);
 		return component;
 	}
