@@ -200,12 +200,11 @@ public class GameManager : MonoBehaviour {
 
   string GetWords(string text, float wordCount)
   {
-    float temp = wordCount;
     for (int i = 0; i < text.Length; i++)
     {
       if (text[i] == ' ')
-        temp--;
-      if (temp <= 0)
+        wordCount--;
+      if (wordCount <= 0)
         return text.Substring(0, i);
     }
     return text;
