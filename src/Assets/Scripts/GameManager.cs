@@ -185,15 +185,15 @@ public class GameManager : MonoBehaviour {
     ShowButtons();
   }
 
-  IEnumerator TypewriterEffect2(string text, Text textAsset)
+  IEnumerator TypewriterEffect2(string text, Text textField)
   {
-    textAsset.gameObject.SetActive(true);
-    textAsset.text = string.Empty;
+    textField.gameObject.SetActive(true);
+    textField.text = string.Empty;
     float timeElapsed = 0;
-    while (textAsset.text != text)
+    while (textField.text != text)
     {
       timeElapsed += 0.05f;
-      textAsset.text = GetWords(text, timeElapsed * wordsPerSecond);
+      textField.text = GetWords(text, timeElapsed * wordsPerSecond);
       yield return new WaitForSeconds(0.01f);
     }
   }
